@@ -53,6 +53,7 @@ namespace Callenia.ClassActivity
                     view.StopLoading();
                     aux.ChamarLogin();
                     contextWebConteudoActivity.Finish();
+                    return true;
                 }
 
                 //Identifica chamada para telefone
