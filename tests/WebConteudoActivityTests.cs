@@ -42,7 +42,7 @@ public class WebConteudoActivityTests
         Activity tela = Abrir();
         Link("http://m.portal-mobile.example/");
         Assert.True(tela.IsFinishing);
-        Assert.Equal(Portal + "Account/Login", Web(Assert.Single(dispositivo.Telas)).Url);
+        Assert.Equal("https://app.portal.example/Account/Login", Web(Assert.Single(dispositivo.Telas)).Url);
     }
 
     [Fact]
@@ -91,6 +91,7 @@ public class WebConteudoActivityTests
         Assert.Contains("android.permission.READ_MEDIA_IMAGES", dispositivo.Pedido.Permissoes);
         dispositivo.Permitir();
         Link(Pdf);
+        Assert.Equal(3, dispositivo.Intents.Count);
         Assert.Equal(Pdf, Ultima);
     }
 
@@ -103,7 +104,6 @@ public class WebConteudoActivityTests
         Assert.Contains("android.permission.WRITE_EXTERNAL_STORAGE", dispositivo.Pedido.Permissoes);
         Assert.Single(dispositivo.Intents);
         dispositivo.Permitir();
-        Link(Pdf);
         Assert.Equal(Pdf, Ultima);
     }
 

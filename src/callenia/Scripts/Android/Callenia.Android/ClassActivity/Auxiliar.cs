@@ -16,7 +16,7 @@ namespace Callenia.ClassActivity
         //Abre a página de login do portal
         public void ChamarLogin()
         {
-            activity.StartActivity(new Intent(activity, typeof(WebConteudoActivity)).PutExtra("URL", "http://app.portal.example/Account/Login"));
+            activity.StartActivity(new Intent(activity, typeof(WebConteudoActivity)).PutExtra("URL", "https://app.portal.example/Account/Login"));
         }
 
         //Abre a tela de erro de conexão

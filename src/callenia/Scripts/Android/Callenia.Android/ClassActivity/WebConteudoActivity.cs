@@ -254,11 +254,11 @@ namespace Callenia.ClassActivity
 
             Android.Content.PM.Permission write = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(this, "android.permission.WRITE_EXTERNAL_STORAGE");
 
-            if (requestCode == 0)
+            if (requestCode == 1)
             {
                 if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
                 {
-                    auxLib.ChamarPDF(permissions[1]);
+                    auxLib.ChamarPDF(webConteudo.Url);
                     return;
                 }
 
