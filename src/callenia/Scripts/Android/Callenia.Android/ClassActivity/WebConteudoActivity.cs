@@ -139,14 +139,14 @@ namespace Callenia.ClassActivity
                         string[] permissions = { "android.permission.READ_MEDIA_IMAGES", "android.permission.READ_MEDIA_VIDEO", "android.permission.READ_MEDIA_AUDIO", "android.permission.CAMERA"};
                         int mostrarMensagem = 0;
 
-                        Android.Content.PM.Permission read2 = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_MEDIA_VIDEO");
-                        Android.Content.PM.Permission write = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_MEDIA_AUDIO");
-                        Android.Content.PM.Permission write2 = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.CAMERA");
+                        Android.Content.PM.Permission video = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_MEDIA_VIDEO");
+                        Android.Content.PM.Permission audio = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_MEDIA_AUDIO");
+                        Android.Content.PM.Permission camera = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.CAMERA");
 
                         if ((Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_MEDIA_IMAGES").ToString() == "Denied") ||
-                            (read2.ToString() == "Denied") ||
-                            (write.ToString() == "Denied") ||
-                            (write2.ToString() == "Denied")) 
+                            (video.ToString() == "Denied") ||
+                            (audio.ToString() == "Denied") ||
+                            (camera.ToString() == "Denied")) 
                         {
                             progressBar.Visibility = ViewStates.Invisible;
                             foreach (string permission in permissions) 
