@@ -136,7 +136,7 @@ namespace Android.Net
 namespace Android.OS
 {
     public class Bundle { }
-    public enum BuildVersionCodes { SV2 = 32, UpsideDownCake = 34 }
+    public enum BuildVersionCodes { SV2 = 32, Tiramisu = 33, UpsideDownCake = 34 }
     public static class Build { public static class VERSION { public static BuildVersionCodes SdkInt => Dispositivo.Atual.Sdk; } }
 }
 

@@ -118,7 +118,7 @@ namespace Callenia.ClassActivity
 
                 if (url.Contains("dl=1"))
                 {
-                    if (((int)Android.OS.Build.VERSION.SdkInt) < 33)
+                    if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
                     {
                         Android.Content.PM.Permission read = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.READ_EXTERNAL_STORAGE");
                         Android.Content.PM.Permission write = Android.Support.V4.Content.ContextCompat.CheckSelfPermission(contextWebConteudoActivity, "android.permission.WRITE_EXTERNAL_STORAGE");
